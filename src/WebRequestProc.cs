@@ -10,7 +10,7 @@ namespace lorlano
 {
     class WebRequestProc
     {
-        public const string URL = "http://sms-api.example/api/";
+        public static string URL { get { return Properties.Settings.Default.ApiUrl; } }
 
         public string getUserSign(string pwd, string curTime)
         {

@@ -595,7 +595,7 @@ namespace lorlano
 
             if(bufferTel.Length > 0)
             {
-                File.AppendAllText(sPath, bufferTel + Environment.NewLine);
+                File.AppendAllLines(sPath, lstTelNo);
             }
         }
 
