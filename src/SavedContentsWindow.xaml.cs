@@ -84,6 +84,11 @@ namespace lorlano
             }
             if (grid.Children.Count != 0) 
             {
+                if (m_Idx < 0)
+                {
+                    MsgBox.ShowInformation("삭제할 메시지를 선택하세요.", "SMS Center");
+                    return;
+                }
                 MessageBoxResult result = MsgBox.ShowYesNo("선택한 메시지를 삭제하시겠습니까?", "SMS Center", false);
                 if (result == MessageBoxResult.Yes)
                 {
@@ -129,6 +134,7 @@ namespace lorlano
             grid.RowDefinitions.Clear();
             grid.ColumnDefinitions.Clear();
             grid.Children.Clear();
+            m_Idx = -1; // 새 목록에서는 다시 선택
             
             string[] sTemp = null;
             if (pSettingFlag == "SAVED")

@@ -92,6 +92,7 @@ namespace lorlano
             catch (Exception ex)
             {
                 Console.WriteLine(ex.ToString());
+                dtResult = null; // 실패는 null로 알림
             }
             //처리결과 리턴 
             return dtResult;
@@ -129,6 +130,19 @@ namespace lorlano
             }
 
             return resultAllText.Substring(spos, epos - spos);
+        }
+
+        // GetWebPostResultSt의 결과를 JSON으로 읽음 - 요청이 실패했거나(예외 문자열) JSON이 아니면 null
+        public static JObject ParseResult(string resultAllText)
+        {
+            try
+            {
+                return JObject.Parse(resultAllText);
+            }
+            catch (JsonException)
+            {
+                return null;
+            }
         }
 
         public bool isServerCheckTime(bool bLocalTimeCheck = false, bool bSkipTimeSync = false)

@@ -68,7 +68,7 @@ namespace lorlano
         {
 
             lorlano.Properties.Settings.Default.LoginId = txtUserId.Text;
-            lorlano.Properties.Settings.Default.LoginPw = txtPassword.Password;
+            lorlano.Properties.Settings.Default.LoginPw = chkSavePwd.IsChecked == true ? txtPassword.Password : "";
             lorlano.Properties.Settings.Default.LoginIdSave = chkSaveId.IsChecked == true;
             lorlano.Properties.Settings.Default.LoginPwSave = chkSavePwd.IsChecked == true;
             lorlano.Properties.Settings.Default.AutoLogin = chkAutoLogin.IsChecked == true;            
@@ -165,12 +165,12 @@ namespace lorlano
             string parameter = string.Format("&uid={0}&usign={1}&ctime={2}", id, userSign, currentTime);
             result = webRequestProc.GetWebPostResultSt(method, parameter, System.Text.Encoding.UTF8, System.Text.Encoding.UTF8);
           
-            joResp = JObject.Parse(result);
-            // 0이 아니면 로그인 실패
-            if (joResp.GetValue("cd").ToString() != "0")
+            joResp = WebRequestProc.ParseResult(result);
+            // 0이 아니면(응답을 읽지 못해도) 로그인 실패
+            if (joResp == null || (string)joResp["cd"] != "0")
             {
                 string message = "";
-                message = joResp.GetValue("msg").ToString();
+                message = (string)joResp?["msg"] ?? "로그인 실패!";
                 MjLib.MsgBox.ShowInformation(message, "SMS Sender");
 
                 return false;
@@ -183,6 +183,7 @@ namespace lorlano
                     MjLib.MsgBox.ShowInformation("죄송합니다. 지금은 서버점검 시간입니다.\n매일 오전 04시 ~ 05시(1시간)은\n문자전송 서비스의 정기점검 시간입니다.\n잠시후 이용 바랍니다.",
                         "SMS Sender");
                     this.Close();
+                    return false;
                 }
 
                 return true;

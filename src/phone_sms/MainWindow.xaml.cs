@@ -318,6 +318,7 @@ namespace lorlano
 
             string sUrl = "";
             string sParam = "";            
+            string sFailed = "";
 
             for (int iCount = 0; iCount < lboxNumList.Items.Count; iCount++)
             {
@@ -325,19 +326,27 @@ namespace lorlano
                 {
                     sUrl = "sms_send.php";
                     sParam = "&uid={0}&usign={1}&ctime={2}&senddate={3}&phone={4}&callback={5}&msg={6}&appcode={7}";
-                    sParam = String.Format(sParam,LoginWindow.loginId, pUsign, pCtime, "", lboxNumList.Items[iCount], cboSender.Text, msg, "060");
+                    sParam = String.Format(sParam,LoginWindow.loginId, pUsign, pCtime, "", lboxNumList.Items[iCount], cboSender.Text, Uri.EscapeDataString(msg), "060");
                     
                 }
                 else if (m_msgType == "LONG")
                 {
                     sUrl = "lms_send.php";
                     sParam = "&uid={0}&usign={1}&ctime={2}&senddate={3}&phone={4}&callback={5}&title={6}&msg={7}&appcode={8}";
-                    sParam = String.Format(sParam, LoginWindow.loginId, pUsign, pCtime, "", lboxNumList.Items[iCount], cboSender.Text, "제목테스트", msg,"060");
+                    sParam = String.Format(sParam, LoginWindow.loginId, pUsign, pCtime, "", lboxNumList.Items[iCount], cboSender.Text, "제목테스트", Uri.EscapeDataString(msg),"060");
                 }
                 
-                webRequestProc.GetWebPostResultSt(sUrl, sParam
-                                , Encoding.UTF8, Encoding.UTF8);
+                JObject joResp = WebRequestProc.ParseResult(webRequestProc.GetWebPostResultSt(sUrl, sParam
+                                , Encoding.UTF8, Encoding.UTF8));
+                if (joResp == null || (string)joResp["cd"] != "0")
+                    sFailed += lboxNumList.Items[iCount] + " : " + ((string)joResp?["msg"] ?? "전송 실패") + "\n";
+            }
 
+            if (sFailed != "")
+            {
+                MsgBox.ShowInformation("전송하지 못한 번호가 있습니다.\n\n" + sFailed, "SMS Sender");
+                btnRefresh_Click(null, null);
+                return;
             }
 
             Properties.Settings.Default.MyRecentSmsContents.Add(txtContent.Text);
@@ -445,8 +454,8 @@ namespace lorlano
                 fuParameters = "&uid={0}&usign={1}&ctime={2}&pre_date={3}";
                 fuParameters = String.Format(fuParameters, LoginWindow.loginId, sUsign, sCtime, fDate);
 
-                jobj = JObject.Parse(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
-                preType = jobj.GetValue("pt").ToString();
+                jobj = WebRequestProc.ParseResult(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
+                preType = (string)jobj?["pt"] ?? "";
             }
             else if (rbtnFiveDay.IsChecked == true) //5일전
             {
@@ -458,22 +467,22 @@ namespace lorlano
                 fuParameters = "&uid={0}&usign={1}&ctime={2}&pre_date={3}";
                 fuParameters = String.Format(fuParameters, LoginWindow.loginId, sUsign, sCtime, fDate);
 
-                jobj = JObject.Parse(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
-                preType = jobj.GetValue("pt").ToString();
+                jobj = WebRequestProc.ParseResult(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
+                preType = (string)jobj?["pt"] ?? "";
             }
             else if (rbtnThisMon.IsChecked == true) //이번달 1일~
             {
                 fDate = toDate.Substring(0, 6) + "01";
                 DateTime lastDay = time.AddMonths(1);
-                DateTime endday = lastDay.AddDays(-time.Day);
+                DateTime endday = lastDay.AddDays(-lastDay.Day);
                 tDate = endday.ToString("yyyyMMdd");
 
                 resultMsg = "지난달 남은 잔여 건수";
                 fuParameters = "&uid={0}&usign={1}&ctime={2}&pre_date={3}";
                 fuParameters = String.Format(fuParameters, LoginWindow.loginId, sUsign, sCtime, fDate);
 
-                jobj = JObject.Parse(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
-                preType = jobj.GetValue("pt").ToString();
+                jobj = WebRequestProc.ParseResult(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
+                preType = (string)jobj?["pt"] ?? "";
             }
             else if (rbtnLastMon.IsChecked == true) //지난달 1일~
             {
@@ -486,8 +495,8 @@ namespace lorlano
                 fuParameters = "&uid={0}&usign={1}&ctime={2}&pre_date={3}";
                 fuParameters = String.Format(fuParameters, LoginWindow.loginId, sUsign, sCtime, fDate);
 
-                jobj = JObject.Parse(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
-                preType = jobj.GetValue("pt").ToString();
+                jobj = WebRequestProc.ParseResult(webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8));
+                preType = (string)jobj?["pt"] ?? "";
             }
 
             //왼쪽 영역
@@ -499,10 +508,9 @@ namespace lorlano
             resultDt = webRequestProc.GetWebPostResultDt(url, parameters, Encoding.UTF8, Encoding.UTF8);
 
             //day 계산
-            resultDt.Columns.Add("day");
-
             if (resultDt != null)
             {
+                resultDt.Columns.Add("day");
                 for (int iCount = 0; iCount < resultDt.Rows.Count; iCount++)
                 {
                     resultDt.Rows[iCount]["day"] = resultDt.Rows[iCount]["dealdate"].ToString().ToString().Substring(6, 2);
@@ -517,7 +525,7 @@ namespace lorlano
 
 
             //이월 남은 금액 확인
-            if (resultDt.Rows.Count <= 0)
+            if (resultDt != null && resultDt.Rows.Count <= 0)
             {
                 DataRow dr;
                 resultDt = new DataTable();
@@ -621,9 +629,9 @@ namespace lorlano
                 sResult = webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8);
             }
 
-            jobj = JObject.Parse(sResult);
+            jobj = WebRequestProc.ParseResult(sResult);
 
-            if (jobj.Equals(null))
+            if (jobj == null || jobj.GetValue("table") == null)
             {
                 iCount = 0;
             }
@@ -749,7 +757,12 @@ namespace lorlano
             fuParameters = String.Format(fuParameters, LoginWindow.loginId, sUsign, sCtime);
             sResult = webRequestProc.GetWebPostResultSt(fuUrl, fuParameters, Encoding.UTF8, Encoding.UTF8);
             
-            jobj = JObject.Parse(sResult);
+            jobj = WebRequestProc.ParseResult(sResult);
+            if (jobj == null || jobj.GetValue("pt") == null)
+            {
+                MsgBox.ShowError("잔여 건수 조회 실패!", "SMS Sender");
+                return 0;
+            }
             
             lblLeftCnt.Content = jobj.GetValue("pt").ToString();
             return Convert.ToDouble(jobj.GetValue("pt").ToString());

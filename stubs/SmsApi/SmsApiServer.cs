@@ -1,6 +1,6 @@
 // Stand-in for the SMS vendor's web API (login.php, cert_tels.php, get_cur_point.php, ...), which
 // can't be reached from here. Written from what lorlano's windows send and read: a form-encoded
-// POST of raw UTF-8 text, a JSON answer. Accounts come from accounts.json; what happens while it
+// POST in UTF-8, a JSON answer. Accounts come from accounts.json; what happens while it
 // runs stays in memory. Nothing is delivered: a send is only recorded and paid for.
 using System.Net;
 using System.Security.Cryptography;
@@ -70,11 +70,11 @@ namespace SmsApi
             }
         }
 
-        // 값은 인코딩되지 않은 UTF-8 텍스트로 온다 (&uid=..&usign=..)
+        // &uid=..&usign=.. : 값은 UTF-8 URL 인코딩 (msg) 또는 그대로의 텍스트
         private static Dictionary<string, string> Parse(string body)
         {
             return body.Split('&').Where(p => p.IndexOf('=') > 0).GroupBy(p => p.Substring(0, p.IndexOf('=')))
-                .ToDictionary(g => g.Key, g => g.Last().Substring(g.Key.Length + 1));
+                .ToDictionary(g => g.Key, g => WebUtility.UrlDecode(g.Last().Substring(g.Key.Length + 1)));
         }
 
         private static string Sha1(string text)

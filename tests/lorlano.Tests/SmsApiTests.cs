@@ -44,9 +44,12 @@ namespace lorlano
             return webRequestProc.GetWebPostResultDt(method, Sign("lorlano", "sms1234") + parameters, Encoding.UTF8, Encoding.UTF8);
         }
 
+        // MainWindow 처럼 메시지는 URL 인코딩
+        private const string Message = "안녕하세요 & 1+1=2, 100%";
+
         private void Send(string method, string phone)
         {
-            Call(method, string.Format("&senddate=&phone={0}&callback=0215000000&title=제목테스트&msg=안녕하세요&appcode=060", phone));
+            Call(method, string.Format("&senddate=&phone={0}&callback=0215000000&title=제목테스트&msg={1}&appcode=060", phone, Uri.EscapeDataString(Message)));
         }
 
         private int Balance()
@@ -111,6 +114,7 @@ namespace lorlano
             DataTable detail = Table("rpt_sent3.php", string.Format("&date_to={0}&ty_code={1}&msg_type={2}", row["dealdate"], row["RSLT_VAL"], row["S"]));
 
             Assert.Equal(new[] { "01011112222", "01033334444" }, detail.Rows.Cast<DataRow>().Select(r => r["RCV_PHN_ID"].ToString()));
+            Assert.Equal(Message, detail.Rows[0]["MSG"]);
         }
     }
 }

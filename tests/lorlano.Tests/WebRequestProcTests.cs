@@ -37,14 +37,13 @@ namespace lorlano
         }
 
         [Fact]
-        public void UnreachableServerGivesTheErrorTextAndAnEmptyTable()
+        public void UnreachableServerGivesTheErrorTextAndNoTable()
         {
             Properties.Settings.Default["ApiUrl"] = "http://127.0.0.1:" + FreePort() + "/api/";
             WebRequestProc proc = new WebRequestProc();
 
             Assert.Contains("WebException", proc.GetWebPostResultSt("login.php", "&uid=a", Encoding.UTF8, Encoding.UTF8));
-            DataTable table = proc.GetWebPostResultDt("rpt_sent1.php", "&uid=a", Encoding.UTF8, Encoding.UTF8);
-            Assert.Equal(0, table.Rows.Count);
+            Assert.Null(proc.GetWebPostResultDt("rpt_sent1.php", "&uid=a", Encoding.UTF8, Encoding.UTF8));
         }
     }
 }
