@@ -102,7 +102,7 @@ namespace lorlano
 
             if (MessageBoxResult.Yes == MsgBox.ShowYesNo(sMessage, "발신번호등록 동의서"))
             {
-                Process p = Process.Start("IEXPLORE.EXE", "http://www.smsvendor.example/download/agree_sms.pdf");
+                Process.Start("IEXPLORE.EXE", "http://www.smsvendor.example/download/agree_sms.pdf");
             }
         }
 
@@ -139,7 +139,7 @@ namespace lorlano
 
         private void download_Click(object sender, RoutedEventArgs e)
         {
-            Process p = Process.Start("IEXPLORE.EXE", "http://www.smsvendor.example/download/agree_sms.pdf");
+            Process.Start("IEXPLORE.EXE", "http://www.smsvendor.example/download/agree_sms.pdf");
         }
 
         private void autoLogCancel_Click(object sender, RoutedEventArgs e)
@@ -161,11 +161,11 @@ namespace lorlano
 
         private void ButtonEditSettings_DefaultButtonClick(object sender, RoutedEventArgs e)
         {
-            string sDate    = dtgSendList.GetFocusedRowCellDisplayText("dealdate").ToString();
-            string sTypeCode= dtgSendList.GetFocusedRowCellDisplayText("RSLT_VAL").ToString();
-            string sTypeName= dtgSendList.GetFocusedRowCellDisplayText("sendstat").ToString();
-            string sBigo    = dtgSendList.GetFocusedRowCellDisplayText("bigo").ToString();
-            string sMsgType = dtgSendList.GetFocusedRowCellDisplayText("S").ToString();//일단 단문으로 가정
+            string sDate    = dtgSendList.GetFocusedRowCellDisplayText("dealdate");
+            string sTypeCode= dtgSendList.GetFocusedRowCellDisplayText("RSLT_VAL");
+            string sTypeName= dtgSendList.GetFocusedRowCellDisplayText("sendstat");
+            string sBigo    = dtgSendList.GetFocusedRowCellDisplayText("bigo");
+            string sMsgType = dtgSendList.GetFocusedRowCellDisplayText("S");//일단 단문으로 가정
 
             DetailWindow wnd = new DetailWindow();
             wnd.sDate       = sDate;
@@ -513,7 +513,7 @@ namespace lorlano
                 resultDt.Columns.Add("day");
                 for (int iCount = 0; iCount < resultDt.Rows.Count; iCount++)
                 {
-                    resultDt.Rows[iCount]["day"] = resultDt.Rows[iCount]["dealdate"].ToString().ToString().Substring(6, 2);
+                    resultDt.Rows[iCount]["day"] = resultDt.Rows[iCount]["dealdate"].ToString().Substring(6, 2);
                 }
 
                 dtgSendList.ItemsSource = resultDt;
@@ -539,7 +539,7 @@ namespace lorlano
                 dr.ItemArray = new object[] { 
                 "",
                 "이월",
-                preType.ToString(),
+                preType,
                 resultMsg              
             };
                 resultDt.Rows.Add(dr);
@@ -611,7 +611,6 @@ namespace lorlano
         {
             JObject jobj = null;
             String sResult = string.Empty;
-            DataTable resultDt = new DataTable();
             int iCount = 0;
 
             string sCtime = DateTime.Now.ToString("yyyyMMddHHmmss");

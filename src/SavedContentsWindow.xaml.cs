@@ -35,7 +35,7 @@ namespace lorlano
             TextBox obj = (TextBox)sender;
             int tag = Convert.ToInt32(obj.Tag);
             m_content = obj.Text;
-            m_Idx = Convert.ToInt32(obj.Tag);
+            m_Idx = tag;
 
 
             Brush bgBrush;
@@ -187,7 +187,7 @@ namespace lorlano
 
 
                 k++;
-                m_txtContents[i].Text = sTemp[i].ToString();
+                m_txtContents[i].Text = sTemp[i];
                 m_txtContents[i].Tag = i;
                 m_txtContents[i].Name = "txtContents" + i.ToString();
                 grid.Children.Add(m_txtContents[i]);            
