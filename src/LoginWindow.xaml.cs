@@ -26,8 +26,8 @@ namespace lorlano
             InitializeComponent();            
             
             // 중복 실행 방지
-            Process[] processes1 = System.Diagnostics.Process.GetProcessesByName("lorlano");
-            if (processes1.Length > 1)
+            Process[] processes = System.Diagnostics.Process.GetProcessesByName("lorlano");
+            if (processes.Length > 1)
             {
                 MessageBox.Show("문자 전송프로그램이 이미 실행중입니다.");
                 this.Close();                
@@ -37,7 +37,7 @@ namespace lorlano
         private void Window_ContentRendered(object sender, EventArgs e)
         {    
             // 공지사항 접속
-            this.web1.Navigate(new Uri("http://sms-vendor.example/sms/sms_notice.php"));
+            this.webNotice.Navigate(new Uri("http://sms-vendor.example/sms/sms_notice.php"));
                         
             // ID, PWD, 자동로그인 세팅
             if(chkSaveId.IsChecked==true)
@@ -50,7 +50,7 @@ namespace lorlano
                 btnLogin.RaiseEvent(new RoutedEventArgs(Button.ClickEvent));            
         }
 
-        private void web1_LoadCompleted(object sender, NavigationEventArgs e)
+        private void webNotice_LoadCompleted(object sender, NavigationEventArgs e)
         {   
             // 공지사항 스크롤바 제거                    
             WebBrowser wb = sender as WebBrowser;            

@@ -706,14 +706,14 @@ namespace lorlano
 
         private int byteLimit(string msg)
         {
-            int byteLengh = 0;
+            int byteLength = 0;
 
             if (m_msgType == "SHORT")
             {
-                byteLengh = 80;
+                byteLength = 80;
                 if (msg.Length > 0)
                 {
-                    if (getContentLength(msg) > byteLengh)
+                    if (getContentLength(msg) > byteLength)
                     {                        
                         if (MessageBoxResult.Yes == MsgBox.ShowYesNo("단문은 최대 80 Byte까지 가능합니다. 더 긴 메시지를 보내시려면 장문(MMS)을 이용하셔야 합니다.\n(장문은 3건이 차감됩니다.)\n\n장문으로 변경하시겠습니까?"))
                         {
@@ -722,7 +722,7 @@ namespace lorlano
                         }
                         else
                         {
-                            while (getContentLength(msg) > byteLengh)
+                            while (getContentLength(msg) > byteLength)
                             {
                                 msg = msg.Substring(0, (msg.Length - 1));
                             }
@@ -734,11 +734,11 @@ namespace lorlano
                 }
                 else if (m_msgType == "LONG")
                 {
-                    byteLengh = 2000;
+                    byteLength = 2000;
                 }
             }
 
-            return byteLengh;
+            return byteLength;
         }
 
         private double getLeftSmsCnt()

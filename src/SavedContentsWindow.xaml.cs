@@ -17,8 +17,8 @@ namespace lorlano
         private TextBox[] m_txtContents;
         private int m_Idx;
 
-        public delegate void SavedContens_EventHandler(string sResult);
-        public event SavedContens_EventHandler sendEvent;
+        public delegate void SavedContents_EventHandler(string sResult);
+        public event SavedContents_EventHandler sendEvent;
 
         public SavedContentsWindow()
         {

@@ -43,13 +43,13 @@ namespace lorlano
                 Stream _requeststream = _webrequest.GetRequestStream();     //요청 스트림 가져옴 
                 _requeststream.Write(_senddata, 0, _senddata.Length);       //전송할 데이타 씀 
                 _requeststream.Close();                              //닫기 
-                WebResponse _webresposne = _webrequest.GetResponse();     //응답 가져옴 
-                Stream _responsestream = _webresposne.GetResponseStream();    //응답 스트림 
+                WebResponse _webresponse = _webrequest.GetResponse();     //응답 가져옴 
+                Stream _responsestream = _webresponse.GetResponseStream();    //응답 스트림 
                 StreamReader _streamreader = new StreamReader(_responsestream, _readEncode); //스트림 리더 생성 
                 sResult = _streamreader.ReadToEnd();             //결과 읽어옴 
                 _streamreader.Close();                             //리더 닫기 
                 _responsestream.Close();                            //스트림 닫기 
-                _webresposne.Close();  //응답 닫기 
+                _webresponse.Close();  //응답 닫기 
 
             }
             catch (Exception ex)
@@ -77,16 +77,16 @@ namespace lorlano
                 Stream _requeststream = _webrequest.GetRequestStream();     //요청 스트림 가져옴 
                 _requeststream.Write(_senddata, 0, _senddata.Length);       //전송할 데이타 씀 
                 _requeststream.Close();                              //닫기 
-                WebResponse _webresposne = _webrequest.GetResponse();     //응답 가져옴 
-                Stream _responsestream = _webresposne.GetResponseStream();    //응답 스트림 
+                WebResponse _webresponse = _webrequest.GetResponse();     //응답 가져옴 
+                Stream _responsestream = _webresponse.GetResponseStream();    //응답 스트림 
                 StreamReader _streamreader = new StreamReader(_responsestream, _readEncode); //스트림 리더 생성 
                 sResult = _streamreader.ReadToEnd();             //결과 읽어옴 
-                JObject user = JObject.Parse(sResult);                                        
-                sResult = user.GetValue("table").ToString();
+                JObject joResp = JObject.Parse(sResult);                                        
+                sResult = joResp.GetValue("table").ToString();
                 dtResult = JsonConvert.DeserializeObject<DataTable>(sResult);
                 _streamreader.Close();                             //리더 닫기 
                 _responsestream.Close();                            //스트림 닫기 
-                _webresposne.Close();  //응답 닫기 
+                _webresponse.Close();  //응답 닫기 
 
             }
             catch (Exception ex)
